@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+public class Object97PrimaryProperty : PrimaryProperty
+{
+
+	public Object97PrimaryProperty()
+	{
+	}
+
+	public override void SetInfo(int id, bool isReset)
+	{
+        this.color = PropertyColor.OBJECT97;
+        base.SetSprite((int)this.color);
+    }
+
+	/// <summary>
+	/// This only reports goal progress. It returns false, so the piece is never removed here.
+	/// </summary>
+	public override bool OnExecute(Tile _tile)
+	{
+        int num = GameplayController.GoalCheck(this.color, PrimaryPropertyEffect.NONE);
+        if (num > -1)
+        {
+            ((FlyingTargetObject)EffectController.Instance.GetFlyingTargetObject()).Play(num, (Vector2)_tile.transform.position, base.render);
+        }
+        return false;
+    }
+
+	public override void GC()
+	{
+        Pool.Instance.GC(PoolType.OBJ97, this);
+        base.gameObject.SetActive(false);
+    }
+}

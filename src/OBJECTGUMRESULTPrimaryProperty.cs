@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// This reuses Object18's Level2 overlay and spreading, but uses its own colour, effect and pool.
+/// </summary>
+public class ObjectGumResultPrimaryProperty : Object18PrimaryProperty
+{
+
+	public ObjectGumResultPrimaryProperty()
+	{
+	}
+
+	public override void SetInfo(int id, bool isReset)
+	{
+        switch (this.level)
+        {
+            case 1:
+                this.color = PropertyColor.GUMBALL_RESULT;
+                this.Level2.SetActive(false);
+                this.isThrow = false;
+                break;
+
+            case 2:
+                this.color = PropertyColor.GUMBALL_RESULT;
+                this.Level2.SetActive(true);
+                GameObject level2 = this.Level2;
+                // Each time level 2 is set, the overlay's z is nudged 0.001 toward the camera. The
+                // shift adds up if this runs repeatedly.
+                level2.transform.localPosition = level2.transform.localPosition - new Vector3(0f, 0f, 0.001f);
+                this.isThrow = true;
+                break;
+        }
+        base.SetSprite((int)this.color);
+    }
+
+	public override bool OnExecute(Tile _tile)
+	{
+        EffectController.Instance.gumball.transform.position = new Vector3(_tile.transform.position.x, _tile.transform.position.y, EffectController.Instance.whitestar.transform.position.z);
+        EffectController.Instance.gumball.Emit(10);
+        if (this.level <= 1)
+        {
+            GameplayController.DecreaseOnboardSpecialObject(this);
+            GameplayController.getTileController.isActiveObject18 = false;
+            base.OnExecute();
+            return true;
+        }
+        else
+        {
+            this.level = this.level - 1;
+            this.SetInfo(18, false);
+            return false;
+        }
+    }
+
+	public override void GC()
+	{
+        Pool.Instance.GC(PoolType.OBJ106, this);
+        base.gameObject.SetActive(false);
+    }
+
+	/// <summary>
+	/// Like the base check, but it also skips neighbours whose top secondary property is OnTop,
+	/// such as CAB3 covers.
+	/// </summary>
+	private Tile checkNer(List<Tile> list)
+	{
+        for (int i = 0; i < list.Count; i++)
+        {
+            if (!list[i].isNullPrimaryProperty() && list[i].primaryproperty.isRule && (list[i].SecondPropertyCount == 0 || !list[i].getSecondPropertyAt(list[i].SecondPropertyCount - 1).OnTop))
+            {
+                return list[i];
+            }
+        }
+        return null;
+    }
+
+	/// <summary>
+	/// This shadows Object18's private check, so it spreads only to uncovered isRule neighbours,
+	/// trying vertical first. Unlike the base, it doesn't call SetInfo after creating.
+	/// </summary>
+	public override void Replication()
+	{
+        Tile tile = this.checkNer(base.TileParent.NextDoorTileY);
+        Tile tile1 = tile;
+        if (tile == null)
+        {
+            tile1 = this.checkNer(base.TileParent.NextDoorTileX);
+        }
+        if (tile1 != null)
+        {
+            Vector3 vector3 = new Vector3((float)(base.TileParent.x - tile1.x) * 0.48f, (float)(base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
+            IPrimaryProperty ipropertyLevel = tile1.primaryproperty;
+            tile1.primaryproperty = null;
+            PrimaryProperty PP = GameplayController.getTileController.CreateObjectGumResult(tile1, vector3, 1);
+            LeanTween.moveLocal(PP.gameObject, GameConfig.RootPrimaryPropertyPosition, 0.5f).setOnComplete(() =>
+            {
+                ipropertyLevel.GC();
+            }
+          );
+        }
+    }
+}
