@@ -21,6 +21,12 @@ public class DataManager : MonoBehaviour {
 		instance = this;
 	}
 
+	void Start(){
+		// Run whole before the first frame, so the map never reads a level not yet loaded.
+		IEnumerator loader = EpisodeLoader ();
+		while (loader.MoveNext ()) { }
+	}
+
 	public static DataManager GetInstance() {
 		return instance;
 	}

@@ -1,5 +1,19 @@
 using UnityEngine;
 
+public enum GameState {
+	WAITING,
+	PLAYING,
+	WIN,
+	LOSE,
+	MOVINGNEXTLEVEL
+}
+
+public enum SceneName {
+	HOME,
+	SELECTEPISODE,
+	GAMEPLAY
+}
+
 public class GameManager : MonoBehaviour {
 
 	public static GameManager instance;

@@ -1,5 +1,11 @@
 using UnityEngine;
 
+public enum MouseState {
+	CLICK,
+	MOVE,
+	BLOCK
+}
+
 public class InputManager : MonoBehaviour {
 
 	public static InputManager intance;

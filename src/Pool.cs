@@ -1,6 +1,32 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum PoolType {
+	NORMALPRIMARYPROPERTY,
+	ROWPRIMARYPROPERTY,
+	COLUMNPRIMARYPROPERTY,
+	BOOMPRIMARYPROPERTY,
+	MAGICPRIMARYPROPERTY,
+	MAGICCOLORPRIMARYPROPERTY,
+	OBJ12,
+	OBJ17,
+	OBJ18,
+	OBJ50,
+	OBJ77,
+	OBJ89,
+	OBJ97,
+	OBJ106,
+	OBJ107,
+	OBJ117,
+	OBJ120,
+	OBJ121,
+	OBJBG,
+	OBJBA,
+	OBJCAB3,
+	OBJCQ,
+	OBJGQ
+}
+
 public class Pool : MonoBehaviour {
 
 	public static Pool Instance;

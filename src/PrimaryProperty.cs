@@ -522,7 +522,7 @@ public class PrimaryProperty : Property, IPrimaryProperty
 	{
 		if (TileParent != null)
 		{
-			return TileParent.MatchCheck(isParallel: false);
+			return TileParent.MatchCheck(false);
 		}
 		return MatchResult.FALSE;
 	}

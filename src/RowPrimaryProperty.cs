@@ -68,16 +68,16 @@ public class RowPrimaryProperty : PrimaryProperty
 		case PrimaryPropertyEffect.ROW:
 			_tile.primaryproperty.OnExecute();
 			_tile1.primaryproperty.OnExecute();
-			_tile.ExecuteProperty(isDrop: false, isActive: true, isChoice: true);
-			_tile1.ExecuteProperty(isDrop: false, isActive: true, isChoice: true);
+			_tile.ExecuteProperty(false, true, true);
+			_tile1.ExecuteProperty(false, true, true);
 			GameplayController.ColumnExecute(_tile, tileColor);
 			GameplayController.RowExecute(_tile, tile1Color);
 			return true;
 		case PrimaryPropertyEffect.COLUMN:
 			_tile.primaryproperty.OnExecute();
 			_tile1.primaryproperty.OnExecute();
-			_tile.ExecuteProperty(isDrop: false, isActive: true, isChoice: true);
-			_tile1.ExecuteProperty(isDrop: false, isActive: true, isChoice: true);
+			_tile.ExecuteProperty(false, true, true);
+			_tile1.ExecuteProperty(false, true, true);
 			GameplayController.ColumnExecute(_tile, tileColor);
 			GameplayController.RowExecute(_tile, tile1Color);
 			return true;
@@ -95,7 +95,7 @@ public class RowPrimaryProperty : PrimaryProperty
 			LeanTween.delayedCall(0.2f, (global::System.Action)delegate
 			{
 				GameplayController.ChangeAllColor(color, tileColor, MatchResult.MATCH4ROW, _tile1, _tile);
-				_tile.ExecuteProperty(isDrop: false, isActive: true);
+				_tile.ExecuteProperty(false, true);
 				GameplayController.PauseDropCout();
 			});
 			break;

@@ -2,6 +2,14 @@ using UnityEngine;
 using System;
 using UnityEngine.Purchasing;
 
+// The order is PlayerItems' order (see LoadPlayerItems).
+public enum BoosterType {
+	SWAP_ANYWHERE,
+	SINGLE_BLOCK_BREAKER,
+	COLOR_BREAKER,
+	COLUMNANDROW_BREAKER
+}
+
 public class StoreManager : MonoBehaviour, IStoreListener {
 
 	public static StoreManager Instance;
@@ -114,7 +122,11 @@ public class StoreManager : MonoBehaviour, IStoreListener {
 
 	void Start () {
 
+		LoadPlayerItems ();
+		UIManager.instance.UpdatePlayerItems ();
+		UpdateGraphic (0, _PlayerCoins);
 		if (_IStoreController == null) {
+			InitializePurchasing ();
 		}
 	
 	}

@@ -2,6 +2,29 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
+// FALSE, NONE and UNMATCH are one value (no match); every real match is above it.
+public enum MatchResult
+{
+	FALSE = 0,
+	NONE = 0,
+	UNMATCH = 0,
+	TRUE,
+	MATCH4CUBE,
+	MATCH4ROW,
+	MATCH4COLLUM,
+	MATCH5SAME,
+	MATCH5OTHER,
+	MATCHMORE
+}
+
+public enum Direction
+{
+	UP,
+	DOWN,
+	LEFT,
+	RIGHT
+}
+
 /// <summary>
 /// Board cell. Holds at most one primary piece plus a stack of second properties; the last entry in
 /// the stack is the topmost layer and is the one executed first.

@@ -281,7 +281,7 @@ public class UIManager : MonoBehaviour {
     }
     public void ResetStars()
     {
-        // Resets the three star sprites only. The star counter field is not cleared here.
+        star = 0;
         stars[0].SetSprite(64);
         stars[1].SetSprite(64);
         stars[2].SetSprite(64);

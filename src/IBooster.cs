@@ -1,0 +1,4 @@
+public interface IBooster
+{
+	void UpdateInfo();
+}

@@ -1,0 +1,5 @@
+public interface ITutorial
+{
+	void SetConfig();
+	void Show();
+}
