@@ -6,7 +6,7 @@ public class Scene : MonoBehaviour, IInput {
 
 	public virtual void StartScene(){ gameObject.SetActive (true); }
 
-	public virtual void BackPress(){ }
+	public virtual void BackPress(){ UIManager.GetInstance ().Back (); }
 
 	public virtual void OnMouse(Vector3 mouseposition,Vector2 delta){ }
 

@@ -747,8 +747,8 @@ public class Tile : MonoBehaviour
 			listx.RemoveAt(1);
 			return Match5Check(listx, listy, ref correct);
 		}
-		var l1 = GetListCube(listx, listy[1]);
-		var l2 = GetListCube(listy,listx[1],true);
+		var l1 = GetListCube(listx, listy[Math.Min(1, listy.Count - 1)]);
+		var l2 = GetListCube(listy,listx[Math.Min(1, listx.Count - 1)],true);
 		correct.AddRange(GameUtil.Plus2TileList(listx,listy));
 		correct.AddRange(l1);
 		correct.AddRange(l2);
