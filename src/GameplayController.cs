@@ -31,6 +31,9 @@ public class GameplayController : Scene
 	bool isPauseDrop;
 	// Specials waiting to be placed; the drop waits for them so nothing falls into their tiles.
 	int specialPending;
+	// When DropCout last changed: a piece cleared before it gave its drop count back never will.
+	int lastDropCout;
+	float dropCoutTime;
 	Tile selectTile;
 	Tile swapTile;
 	BoosterType? booster;
@@ -68,6 +71,14 @@ public class GameplayController : Scene
 	{
 		if (DropCout > 0)
 			isDropping = true;
+		if (DropCout != lastDropCout)
+		{
+			lastDropCout = DropCout;
+			dropCoutTime = Time.time;
+		}
+		// A second with the count unchanged and no piece falling: what is left of the count was lost.
+		if (DropCout > 0 && Time.time - dropCoutTime > 1f && !tilecontroller.tiles.Exists(t => !t.isNullPrimaryProperty() && t.primaryproperty.isDrop))
+			DropCout = 0;
 		if (StartDrop && AllowCallDrop && specialPending == 0)
 		{
 			StartDrop = false;

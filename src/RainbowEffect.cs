@@ -36,7 +36,7 @@ public class RainbowEffect : Effect {
 
         // A magic effect keeps the tile's own colour; other effects repaint the tile to the passed
         // colour first.
-        if (effecttype == PrimaryPropertyEffect.MAGIC) {
+        if (effecttype == PrimaryPropertyEffect.MAGIC && !tile.isNullPrimaryProperty()) {
             color_ = tile.primaryproperty.color;
         }
         else if (!tile.isNullPrimaryProperty()) {
