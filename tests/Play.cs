@@ -60,7 +60,7 @@ public sealed class Play : IDisposable
 
 	// A level file: nine rows of nine cells, top row first. A letter is a plain colour (R O P G L B Y K),
 	// '.' a random piece, '#' an invisible cell; the top row spawns.
-	public static string Level(string[] rows, string goals = "{\"color\":\"RED\",\"value\":50}", int limit = 20, (int x, int y, string code)[] layers = null)
+	public static string Level(string[] rows, string goals = "{\"color\":\"RED\",\"value\":50}", int limit = 20, (int x, int y, string code)[] layers = null, string more = "")
 	{
 		var tiles = new List<string>();
 		var tokens = new List<int>();
@@ -73,7 +73,7 @@ public sealed class Play : IDisposable
 		foreach (var (x, y, code) in layers ?? new (int, int, string)[0]) tiles[(8 - y) * 9 + x] = code;
 		return "{\"board\":{\"width\":9,\"height\":9,\"tiles\":[\"" + string.Join("\",\"", tiles) + "\"],"
 			+ "\"tokenDistribution\":[{\"colorid\":2,\"value\":1},{\"colorid\":3,\"value\":1},{\"colorid\":4,\"value\":1},{\"colorid\":5,\"value\":1}],"
-			+ "\"tokens\":[" + string.Join(",", tokens) + "]},"
+			+ "\"tokens\":[" + string.Join(",", tokens) + "]" + more + "},"
 			+ "\"objective\":{\"primary\":[" + goals + "],\"limit\":" + limit + ",\"stars\":[100,200,300]}}";
 	}
 
