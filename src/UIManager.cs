@@ -148,9 +148,8 @@ public class UIManager : MonoBehaviour {
     void UpdateScore(int value,int prevalue)
     {
         // Stops the earlier count-up before starting a new one, so two coroutines never write the
-        // score text and bar together. This only works because the coroutine was started through
-        // the method overload and the string here matches its name.
-        StopCoroutine("scoreinc");
+        // score text and bar together. The count-up is the only coroutine of this object.
+        StopAllCoroutines();
         StartCoroutine(scoreinc(value,prevalue));
         
     }
