@@ -90,6 +90,18 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void A_drop_count_lost_by_a_cleared_piece_does_not_stall_the_turn()
+	{
+		using var p = new Play(level: 1, levelText: Play.Level(Play.Board((1, 4, 'R'))));
+		p.Open(1);
+		p.Do("swipe 2 5 2 4", "wait 0.3");
+		GameplayController.DropCout++;
+		p.Do("wait 4");
+		Assert.Equal(GameState.PLAYING, GameManager.GetState());
+		Assert.Equal(0, GameplayController.DropCout);
+	}
+
+	[Fact]
 	public void A_level_file_gives_its_belts_portals_hidden_items_spawners_and_boss_stages()
 	{
 		LevelInfo l = new LevelParse().Parse("{\"board\":{\"width\":9,\"height\":9,\"tiles\":[\"AQ\",\"Aw\"],\"tokens\":[1,17],"
