@@ -1,4 +1,3 @@
-using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -27,9 +26,6 @@ public sealed class Play : IDisposable
 		Resources.Root = res;
 		File.WriteAllText(Path.Combine(dir, "prefs.txt"), prefs.Replace(' ', '\n'));
 		UnityPurchasing.PayForTest(false);
-		// The store keeps its billing controller in statics, as a new program run starts without one.
-		foreach (string f in new[] { "_IStoreController", "_IExtensionProvider" })
-			typeof(StoreManager).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		G = SceneBuilder.Build(Path.Combine(dir, "prefs.txt"));
 		Do("seed 7", "wait 2");
 	}
