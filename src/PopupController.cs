@@ -52,6 +52,7 @@ public class PopupController : MonoBehaviour
 			break;
 		
 		case SceneName.SELECTEPISODE:
+			temp.goldBar.SetActive (false);
 			temp.ShowPosition = temp.SelectMapShowtPosition;
 			temp.HidePosition = temp.SelectMapHidePosition;
 			break;

@@ -216,6 +216,13 @@ public class JobTests
 		Assert.Equal(230, p.G.Store.PlayerCoins);
 		Assert.Equal("230", p.G.UI.TextCoins.text);
 		Assert.Contains("gold-=230", p.Prefs);
+		Assert.False(p.G.StorePopup.goldBar.activeSelf);
+		p.Do("press close", "wait 1", "press level 1", "wait 1", "press start", "wait 6", "press store", "wait 1");
+		Assert.Equal(p.G.StorePopup.GameplayShowPosition, p.G.StorePopup.ShowPosition);
+		Assert.True(p.G.StorePopup.goldBar.activeSelf);
+		p.Do("press close", "wait 1", "press map", "wait 2", "press store", "wait 1");
+		Assert.Equal(p.G.StorePopup.SelectMapShowtPosition, p.G.StorePopup.ShowPosition);
+		Assert.False(p.G.StorePopup.goldBar.activeSelf);
 	}
 
 	[Fact]
