@@ -262,12 +262,14 @@ public class GameplayController : Scene
 			return;
 		PropertyColor c1 = t1.GetPrimaryColor();
 		PropertyColor c2 = t2.GetPrimaryColor();
+		// Two magic pieces clear the board through ActiveExecute, which still answers false: a move all the same.
+		bool magicPair = t1.primaryproperty.effect >= PrimaryPropertyEffect.MAGIC && t2.primaryproperty.effect >= PrimaryPropertyEffect.MAGIC;
 		MatchResult r1 = t1.MatchCheck(t2);
 		MatchResult r2 = MatchResult.FALSE;
 		// A combination fired by the first check may have cleared the pieces already.
 		if (!t1.isNullPrimaryProperty() && !t2.isNullPrimaryProperty())
 			r2 = t2.MatchCheck(t1);
-		if (r1 == MatchResult.FALSE && r2 == MatchResult.FALSE)
+		if (r1 == MatchResult.FALSE && r2 == MatchResult.FALSE && !magicPair)
 		{
 			t1.Unswap(t2);
 			t2.Unswap(t1);

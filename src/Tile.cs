@@ -481,7 +481,7 @@ public class Tile : MonoBehaviour
 	/// <summary>
 	/// Flood-fills same-coloured, rule-bound pieces along the X neighbour links. The isCheckx flags
 	/// mark tiles visited during the recursion; each is cleared on return. ANY (an empty cell)
-	/// returns only the start tile and leaves isCheckx set.
+	/// returns only the start tile.
 	/// </summary>
 	public List<Tile> getcorrectListX(PropertyColor _color, Tile _tile)
 	{
@@ -492,7 +492,10 @@ public class Tile : MonoBehaviour
 			isCheckx = true;
 			l.Add(_tile);
 			if(_color == PropertyColor.ANY)
+			{
+				isCheckx = false;
 				return l;
+			}
 			
 			for(int i=0; i<_tile.NextDoorTileX.Count; i++ )
 			{
@@ -517,9 +520,11 @@ public class Tile : MonoBehaviour
 		{
 			isCheck = true;
 			l.Add(_tile);
-			// This early return skips the reset below, so the isCheck flag stays set.
 			if(_color == PropertyColor.ANY)
+			{
+				isCheck = false;
 				return l;
+			}
 			
 			for(int i=0; i<_tile.NextDoorTileY.Count; i++ )
 			{

@@ -52,8 +52,23 @@ public class RuleTests
 		p.Open(1);
 		p.G.Tiles.SpawnSpecialPrimaryProperty(p.G.Cell(4, 4), PropertyColor.RED, a);
 		p.G.Tiles.SpawnSpecialPrimaryProperty(p.G.Cell(5, 4), PropertyColor.RED, b);
-		p.Do("wait 1", "swipe 4 4 5 4", "wait 10");
+		p.Do("wait 1", "swipe 4 4 5 4");
+		Assert.Equal(GameState.WAITING, GameManager.GetState());
+		p.Do("wait 10");
 		Assert.True(500 - p.Goal(0).reached >= cleared, "cleared " + (500 - p.Goal(0).reached));
+		Assert.Equal(19, p.G.Gameplay.Steps);
+	}
+
+	// A new magic piece's after-drop check leaves its cell free for the next run of three through it.
+	[Fact]
+	public void A_cell_checked_under_a_magic_piece_still_matches_the_next_run()
+	{
+		using var p = new Play(level: 1, levelText: Play.Level(Play.Board(Yellow(3, 4, 5, 4, 4, 5))));
+		p.Open(1);
+		p.G.Tiles.SpawnSpecialPrimaryProperty(p.G.Cell(4, 4), PropertyColor.RED, MatchResult.MATCH5SAME);
+		p.G.Tiles.ExecuteListAfterDrop();
+		p.G.Tiles.SwapTilePrimaryProperty(p.G.Cell(4, 4), p.G.Cell(4, 5));
+		Assert.Equal(MatchResult.TRUE, p.G.Cell(4, 4).MatchCheck(true));
 	}
 
 	static void AssertFilled(Play p)
