@@ -1436,8 +1436,8 @@ public class TileController : MonoBehaviour
             s = UnityEngine.Random.Range(0, renewprimarylist.Count);
             t = renewlist[0];
             t.primaryproperty = renewprimarylist[s];
-            // The last remaining piece is placed even if it matches, so the loop always ends.
-            if (renewlist[0].MatchCheck(true) == MatchResult.FALSE || renewlist.Count == 1)
+            // A piece that would match here is drawn again; when none left fits, the reshuffle starts again.
+            if (renewlist[0].MatchCheck(true) == MatchResult.FALSE)
             {
                 renewlist[0].primaryproperty.getGameObject().transform.SetParent(renewlist[0].transform);
                 // A tile under a top overlay of type OBJ2NDGQ keeps its piece locked. Every other
@@ -1454,9 +1454,9 @@ public class TileController : MonoBehaviour
                 renewprimarylist.RemoveAt(s);
                 LeanTween.moveLocal(t.primaryproperty.getGameObject(), GameConfig.RootPrimaryPropertyPosition, 0.8f);
             }
-            else if (renewlist.Count == 1)
+            else if (renewprimarylist.TrueForAll(p => { t.primaryproperty = p; return t.MatchCheck(true) != MatchResult.FALSE; }))
             {
-                t.primaryproperty = renewprimarylist[s];
+                for (int i = 0; i < renewlist.Count; i++) renewlist[i].primaryproperty = renewprimarylist[i];
                 yield return new WaitForSeconds(0.8f);
                 RenewBoard(false);
                 yield break;

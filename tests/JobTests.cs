@@ -164,6 +164,21 @@ public class JobTests
 		}
 	}
 
+	// Every reshuffle ends on a full board with a move and no line standing (seed 1 drew for ever, 9 placed a matching last piece).
+	[Theory]
+	[InlineData(1)]
+	[InlineData(9)]
+	public void A_reshuffle_ends_with_a_move_and_no_line_standing(int seed)
+	{
+		using var p = new Play(level: 1, levelText: Play.Level(Play.NoMoveBoard));
+		p.Do("seed " + seed);
+		p.Open(1);
+		p.Do("wait 20");
+		Assert.False(GameplayController.isNomoremove());
+		foreach (Tile t in p.G.Tiles.tiles)
+			Assert.True(!t.isNullPrimaryProperty() && t.MatchCheck(true) == MatchResult.FALSE, "cell " + t.x + "," + t.y);
+	}
+
 	[Fact]
 	public void From_the_end_popups_next_opens_the_next_level_retry_restarts_and_map_opens_the_map()
 	{
