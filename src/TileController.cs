@@ -1687,7 +1687,8 @@ public class TileController : MonoBehaviour
     public void PortalTile(Tile portalOut, IPrimaryProperty pro)
     {
         PrimaryProperty tttt;
-        if (pro.colorId < 10)
+        // A special's copy is made like a plain one: its own spawn would take the tile's real piece.
+        if (pro.colorId < 10 || pro.effect >= PrimaryPropertyEffect.ROW)
         {
             tttt = CreateNormalPrimaryProperty(portalOut, GameConfig.RootPrimaryPropertyPosition, false);
 

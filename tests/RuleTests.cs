@@ -77,6 +77,9 @@ public class RuleTests
 			Assert.True(t.isInvisible || !t.isNullPrimaryProperty(), "empty " + t.x + "," + t.y);
 	}
 
+	// Row y=4 is invisible; portals lead from each cell of y=5 to the cell of y=3 below the gap.
+	static readonly string Portals = ",\"portals\":[" + string.Join(",", Enumerable.Range(0, 9).Select(x => "{\"in\":" + (27 + x) + ",\"out\":" + (45 + x) + "}")) + "]";
+
 	[Fact]
 	public void Falling_pieces_slide_diagonally_under_a_gap_and_pass_through_portals()
 	{
@@ -89,11 +92,9 @@ public class RuleTests
 			AssertFilled(p);
 			Assert.Equal(GameState.PLAYING, GameManager.GetState());
 		}
-		// Row y=4 is invisible; portals lead from each cell of y=5 to the cell of y=3 below the gap.
 		rows = Play.Board((0, 3, 'Y'), (1, 3, 'Y'), (2, 2, 'Y'));
 		rows[4] = "#########";
-		string portals = ",\"portals\":[" + string.Join(",", Enumerable.Range(0, 9).Select(x => "{\"in\":" + (27 + x) + ",\"out\":" + (45 + x) + "}")) + "]";
-		using (var p = new Play(level: 1, levelText: Play.Level(rows, more: portals))) {
+		using (var p = new Play(level: 1, levelText: Play.Level(rows, more: Portals))) {
 			p.Open(1);
 			Assert.Same(p.G.Cell(1, 3), p.G.Cell(1, 5).PortalOut);
 			IPrimaryProperty above = p.Piece(1, 8);
@@ -102,6 +103,21 @@ public class RuleTests
 			AssertFilled(p);
 			Assert.NotSame(above, p.Piece(1, 8));
 		}
+	}
+
+	[Fact]
+	public void A_placed_special_passes_through_a_portal_and_the_turn_settles()
+	{
+		// A column piece above the entry (1,5); the run of three cleared below the exit draws it through.
+		string[] rows = Play.Board((1, 1, 'Y'), (1, 2, 'Y'), (0, 3, 'Y'), (1, 6, 'c'));
+		rows[4] = "#########";
+		using var p = new Play(level: 1, levelText: Play.Level(rows, more: Portals));
+		p.Open(1);
+		IPrimaryProperty special = p.Piece(1, 6);
+		p.Do("swipe 0 3 1 3", "wait 8");
+		Assert.Same(special, p.Piece(1, 2));
+		Assert.Equal(GameState.PLAYING, GameManager.GetState());
+		AssertFilled(p);
 	}
 
 	[Fact]
