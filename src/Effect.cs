@@ -337,12 +337,12 @@ public class FlyingStar : Effect
     }
     void tween2(Tile tiletarget, MatchResult rs, PropertyColor color)
     {
-        // Vector2.Angle gives degrees, while Mathf.Cos and Sin take radians. The control point is
-        // also built as a position offset from the origin.
-        var angle = Vector2.Angle(transform.position, tiletarget.transform.position);
+        // Vector2.Angle gives degrees, turned into radians for Mathf.Cos and Sin. The control point
+        // is offset from the path's midpoint.
+        var angle = Vector2.Angle(transform.position, tiletarget.transform.position) * Mathf.Deg2Rad;
         var dis = Vector2.Distance(transform.position,new Vector2((transform.position.x+tiletarget.transform.position.x)/2,(transform.position.y+tiletarget.transform.position.y)/2));
-        var pos_x = 1 * Mathf.Cos(angle) * dis / 2;
-        var pos_y = 1 * Mathf.Sin(angle) * dis / 2;
+        var pos_x = (transform.position.x + tiletarget.transform.position.x) / 2 + Mathf.Cos(angle) * dis / 2;
+        var pos_y = (transform.position.y + tiletarget.transform.position.y) / 2 + Mathf.Sin(angle) * dis / 2;
         var pos = new Vector3(pos_x, pos_y, transform.position.z);
 
         render.gameObject.SetActive(true);

@@ -27,7 +27,7 @@ public class FlyingTargetObject : Effect {
 
         // Start and end points are repeated because the spline needs an extra control point at
         // each end. Time scales with distance, so 0.96 units takes twice the duration.
-        LeanTween.moveSpline(gameObject, new Vector3[] { position, position, mid_pos, des, des }, (dis / 0.48f) * duration).setOnComplete(GC);
+        LeanTween.moveSpline(gameObject, new Vector3[] { transform.position, transform.position, mid_pos, des, des }, (dis / 0.48f) * duration).setOnComplete(GC);
     }
 
     /// <summary>

@@ -32,6 +32,7 @@ public class InputManager : MonoBehaviour {
 			if (Input.GetMouseButtonDown (0)) {
 				mousestate = MouseState.CLICK;
 				lastmouseposition = GetScreenPosition (Input.mousePosition);
+				pointerPosition = lastmouseposition;
 
 				if (inputreceived != null) {
 					inputreceived.OnMouseDown (lastmouseposition);

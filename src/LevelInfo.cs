@@ -91,10 +91,8 @@ public class Goal {
     public void SetInfo() {
         // A rule with colour ANY takes its icon from the effect; otherwise concrete colours use
         // their enum value as the sprite id.
-        if (!string.IsNullOrEmpty(rule)) {
-            if (color == PropertyColor.ANY) {
-                SetTargetWithEffect(effect);
-            }
+        if (!string.IsNullOrEmpty(rule) && color == PropertyColor.ANY) {
+            SetTargetWithEffect(effect);
         }
         else {
             switch (color) {

@@ -18,17 +18,20 @@ public class ObjectGumResultPrimaryProperty : Object18PrimaryProperty
         {
             case 1:
                 this.color = PropertyColor.GUMBALL_RESULT;
+                if (this.Level2.activeSelf)
+                    this.Level2.transform.localPosition = this.Level2.transform.localPosition + new Vector3(0f, 0f, 0.001f);
                 this.Level2.SetActive(false);
                 this.isThrow = false;
                 break;
 
             case 2:
                 this.color = PropertyColor.GUMBALL_RESULT;
-                this.Level2.SetActive(true);
                 GameObject level2 = this.Level2;
-                // Each time level 2 is set, the overlay's z is nudged 0.001 toward the camera. The
-                // shift adds up if this runs repeatedly.
-                level2.transform.localPosition = level2.transform.localPosition - new Vector3(0f, 0f, 0.001f);
+                // When the overlay comes into view its z is nudged 0.001 toward the camera; level 1
+                // puts it back when it hides.
+                if (!level2.activeSelf)
+                    level2.transform.localPosition = level2.transform.localPosition - new Vector3(0f, 0f, 0.001f);
+                this.Level2.SetActive(true);
                 this.isThrow = true;
                 break;
         }

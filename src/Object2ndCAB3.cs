@@ -46,9 +46,11 @@ public class Object2ndCAB3 : SecondProperty
         else
         {
             this.GC();
-            // The primary piece is assumed to be present here. Colour ids 17, 45 and 46 are
+            // A tile with no primary piece has nothing to release. Colour ids 17, 45 and 46 are
             // handled as Object17 and consumed. Any other id is refreshed and queued for a match
             // check.
+            if (_tile.isNullPrimaryProperty())
+                return true;
             if (_tile.primaryproperty.colorId != 17 && _tile.primaryproperty.colorId != 45 && _tile.primaryproperty.colorId != 46)
             {
                 _tile.primaryproperty.SetInfo(_tile.primaryproperty.colorId, false);

@@ -469,6 +469,8 @@ public class PrimaryProperty : Property, IPrimaryProperty
 	/// <summary>
 	/// A null root tile means the piece only settles inside the tile it already belongs to.
 	/// </summary>
+	private Coroutine moveRoutine;
+
 	private void MoveToNewTile(Tile _tileroot, Tile _tile, int changat)
 	{
 		if (_tileroot != null)
@@ -477,8 +479,11 @@ public class PrimaryProperty : Property, IPrimaryProperty
 			_tile.primaryproperty = this;
 			base.transform.SetParent(_tile.transform, worldPositionStays: true);
 		}
-		StopCoroutine("IEMoveToNewTile");
-		StartCoroutine(IEMoveToNewTile(_tileroot, _tile, changat, delegate
+		if (moveRoutine != null)
+		{
+			StopCoroutine(moveRoutine);
+		}
+		moveRoutine = StartCoroutine(IEMoveToNewTile(_tileroot, _tile, changat, delegate
 		{
 			MoveNext(_tile, changat);
 		}));

@@ -358,12 +358,12 @@ public class Tile : MonoBehaviour
 		correctlist = GameUtil.Plus2TileList(listX,listY);
 		for (int i = 1; i < correctlist.Count; i++)
 		{
-			// count is never updated inside the loop, so the last run member that beats this
-			// tile's own count wins, not the largest.
+			// count keeps the largest so far, so the run member with the largest cross wins.
 			if(correctlist[i].getListXY() > count)
 			{
 				listMaxX = correctlist[i].listX;
 				listMaxY = correctlist[i].listY;
+				count = listMaxX.Count + listMaxY.Count;
 			}
 		}
 		MatchResult t = MatchResult.FALSE;
@@ -685,7 +685,7 @@ public class Tile : MonoBehaviour
 		// That makes it a straight run of five.
 		if (listx.Count == listx.Count + listy.Count - 1 || listy.Count == listx.Count + listy.Count - 1)
 		{
-			correct.AddRange(GameUtil.Plus2TileList(listx, listy));
+			correct = GameUtil.Plus2TileList(listx, listy);
 			return MatchResult.MATCH5SAME;
 		}
 		if (listx.Count == 2 || listy.Count == 2)

@@ -130,6 +130,7 @@ public class TileController : MonoBehaviour
         GetColorStack(lvinfo.board.tokenDistribution);
 
         ResetColorStack();
+        EffectController.Instance.ResetTileEffect();
         // Boss stages are loaded only when some tile has registered itself for turning to stone
         // during SetTileInfo.
         if (TurnToStoneTileList.Count > 0)
@@ -181,14 +182,12 @@ public class TileController : MonoBehaviour
     }
 
     /// <summary>
-    /// Refills the spawn bag from the full stack. It also resets the tile effects shown for pending
-    /// stone or sugar tiles.
+    /// Refills the spawn bag from the full stack.
     /// </summary>
     void ResetColorStack()
     {
         PrePrimaryColorStack.Clear();
         PrePrimaryColorStack.AddRange(PrimaryColorStack);
-        EffectController.Instance.ResetTileEffect();
     }
 
 
@@ -466,8 +465,8 @@ public class TileController : MonoBehaviour
 
     /// <summary>
     /// Tries the eligible configs in random order without repeating any. The first one with tokens,
-    /// with move budget left, and passing its roll wins. Range(0,100) &lt;= probability means a
-    /// probability of 100 always passes and 0 still passes 1 time in 100.
+    /// with move budget left, and passing its roll wins. Range(0,100) &lt; probability means a
+    /// probability of 100 always passes and 0 never does.
     /// </summary>
     int calculateProbability(List<int> listSpawnEditorIndex)
     {
@@ -481,7 +480,7 @@ public class TileController : MonoBehaviour
                 randomIndex = UnityEngine.Random.Range(0, source.Count);
                 int configIndex = source[randomIndex];
                 source.RemoveAt(randomIndex);
-                if (spawnEditorList[configIndex].tokenIds.Count > 0 && spawnEditorList[configIndex].maxPerMove > 0 && UnityEngine.Random.Range(0, 100) <= spawnEditorList[configIndex].probability)
+                if (spawnEditorList[configIndex].tokenIds.Count > 0 && spawnEditorList[configIndex].maxPerMove > 0 && UnityEngine.Random.Range(0, 100) < spawnEditorList[configIndex].probability)
                 {
                     return configIndex;
                 }
@@ -1967,6 +1966,7 @@ public class TileController : MonoBehaviour
             Create3cake(CakeHolder[i], t);
         }
         CakeHolder.Clear();
+        LeanTween.delayedCall(1f, CakeFlyingComplete);
     }
     /// <summary>
     /// Up to 3 targets are turned into Object121 pieces. The holder then resets to level 0 whether
@@ -1995,7 +1995,6 @@ public class TileController : MonoBehaviour
 
         rootTile.primaryproperty.level = 0;
         rootTile.primaryproperty.SetInfo(120, false);
-        LeanTween.delayedCall(1f, CakeFlyingComplete);
 
 
     }
@@ -2817,8 +2816,7 @@ public class TileController : MonoBehaviour
     }
 
     /// <summary>
-    /// Every child is returned to the pool stack, including ones already inactive, so a border can
-    /// appear more than once in borderstack.
+    /// Every active child is returned to the pool stack. Inactive ones are already in it.
     /// </summary>
     void GCBorder()
     {
@@ -2827,6 +2825,8 @@ public class TileController : MonoBehaviour
             for (int i = 0; i < borderparent.childCount; i++)
             {
                 obj = borderparent.GetChild(i).gameObject;
+                if (!obj.activeSelf)
+                    continue;
                 obj.SetActive(false);
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localEulerAngles = Vector3.zero;

@@ -69,10 +69,14 @@ public class UIManager : MonoBehaviour {
 
 
 	void Start () {
-        // Subscribes for coin updates with no matching unsubscribe here, so the store keeps a
-        // reference to this object after it is destroyed.
+        // Subscribes for coin updates. OnDestroy unsubscribes, so the store keeps no reference to
+        // this object after it is destroyed.
         StoreManager.Instance.updategraphic += this.UpdateTextCoin;
 
+    }
+    void OnDestroy()
+    {
+        StoreManager.Instance.updategraphic -= this.UpdateTextCoin;
     }
     public static UIManager GetInstance()
     {
@@ -177,13 +181,12 @@ public class UIManager : MonoBehaviour {
             }    
             else if (prevalue < GameplayController.Instance.levelinfo.objective.stars[1])
             {
-                // The fraction here is taken from zero, not from the band start. So when a band
-                // begins, the bar sits partway into it rather than at its lower mark.
-                scorebar.fillAmount = (float)prevalue / GameplayController.Instance.levelinfo.objective.stars[1] * (FillValue[1] - FillValue[0]) + FillValue[0];
+                // The fraction is taken from the band start, so a new band begins at its lower mark.
+                scorebar.fillAmount = (float)(prevalue - GameplayController.Instance.levelinfo.objective.stars[0]) / (GameplayController.Instance.levelinfo.objective.stars[1] - GameplayController.Instance.levelinfo.objective.stars[0]) * (FillValue[1] - FillValue[0]) + FillValue[0];
             }
             else
             {
-                scorebar.fillAmount = (float)prevalue / GameplayController.Instance.levelinfo.objective.stars[2] * (FillValue[2] - FillValue[1]) + FillValue[1];
+                scorebar.fillAmount = (float)(prevalue - GameplayController.Instance.levelinfo.objective.stars[1]) / (GameplayController.Instance.levelinfo.objective.stars[2] - GameplayController.Instance.levelinfo.objective.stars[1]) * (FillValue[2] - FillValue[1]) + FillValue[1];
 
             }
             scorebar.fillAmount += d;

@@ -105,6 +105,7 @@ namespace UnityEngine
 		}
 		// Stops only coroutines started by that name.
 		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
+		public void StopCoroutine(Coroutine routine) { routine.done = true; }
 		public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
 	}
 

@@ -57,17 +57,30 @@ public class JobTests
 	[Fact]
 	public void Playing_a_level_builds_its_board_goals_and_moves()
 	{
-		using var p = new Play();
-		p.Open(1);
-		Assert.Same(p.G.Gameplay, p.G.Manager.CurrentScene);
-		Assert.Equal(20, p.G.Gameplay.Steps);
-		Assert.Equal(PropertyColor.ORANGE, p.Goal(0).color);
-		Assert.Equal(10, p.Goal(0).reached);
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
-				Assert.NotNull(p.Piece(x, y));
-		Assert.True(GoogleAdsManager.Ads.isBannerShown);
-		Assert.Contains("music_gaming", MasterAudio.Played);
+		using (var p = new Play()) {
+			p.Open(1);
+			Assert.Same(p.G.Gameplay, p.G.Manager.CurrentScene);
+			Assert.Equal(20, p.G.Gameplay.Steps);
+			Assert.Equal(PropertyColor.ORANGE, p.Goal(0).color);
+			Assert.Equal(10, p.Goal(0).reached);
+			for (int x = 0; x < 9; x++)
+				for (int y = 0; y < 9; y++)
+					Assert.NotNull(p.Piece(x, y));
+			Assert.True(GoogleAdsManager.Ads.isBannerShown);
+			Assert.Contains("music_gaming", MasterAudio.Played);
+		}
+		// Levels 5, 6 and 20 have 44, 40 and 60 border pieces: the 4 that level 6 leaves in the pool are not pooled twice.
+		using (var p = new Play("lock-5=1 lock-6=1 lock-20=1")) {
+			p.Open(5);
+			p.Do("press map", "wait 2", "press level 6", "wait 1", "press start", "wait 6", "press map", "wait 2", "press level 20", "wait 1", "press start", "wait 6");
+			Transform borders = p.G.Tiles.borderparent;
+			Assert.Equal(60, Enumerable.Range(0, borders.childCount).Count(i => borders.GetChild(i).gameObject.activeSelf));
+		}
+		// A goal of red row pieces shows the red icon.
+		using (var p = new Play(level: 1, levelText: Play.Level(Play.Board(), "{\"color\":\"RED\",\"effect\":\"ROW\",\"value\":1,\"rule\":\"row\"}"))) {
+			p.Open(1);
+			Assert.Equal((int)PropertyColor.RED, p.Goal(0).obj.icon.spriteId);
+		}
 	}
 
 	[Fact]
@@ -109,14 +122,26 @@ public class JobTests
 	}
 
 	[Fact]
-	public void A_stone_layer_breaks_under_a_match_and_counts_toward_its_goal()
+	public void A_stone_layer_counts_toward_its_goal_and_two_cake_holders_end_the_turn_once()
 	{
 		string level = Play.Level(Play.Board((1, 4, 'R')), "{\"color\":\"OBJ2NDCQ_1\",\"value\":2}", layers: new[] { (1, 4, "CQ"), (7, 7, "CQ") });
-		using var p = new Play(level: 1, levelText: level);
-		p.Open(1);
-		Assert.Equal(2, p.Goal(0).reached);
-		p.Do("swipe 2 5 2 4", "wait 4");
-		Assert.Equal(1, p.Goal(0).reached);
+		using (var p = new Play(level: 1, levelText: level)) {
+			p.Open(1);
+			Assert.Equal(2, p.Goal(0).reached);
+			p.Do("swipe 2 5 2 4", "wait 4");
+			Assert.Equal(1, p.Goal(0).reached);
+		}
+		// Both holders, filled by one match, send their cakes; the boss countdown (1) then runs its stage once (+3 - 1) and marks the next (+3).
+		string boss = "},\"bossbattle\":{\"stages\":[{\"mode\":1,\"moveIdx\":3,\"noTiles\":2}],\"loopingStages\":[{\"mode\":1,\"moveIdx\":3,\"noTiles\":2}]";
+		level = Play.Level(Play.Board((1, 4, 'R'), (0, 3, 'h'), (1, 3, 'h')), layers: new[] { (8, 8, "AQAQ") }, more: boss);
+		using (var p = new Play(level: 1, levelText: level)) {
+			p.Open(1);
+			p.Piece(0, 3).level = 2;
+			p.Piece(1, 3).level = 2;
+			p.Do("swipe 2 5 2 4", "wait 5");
+			Assert.Equal(6, p.G.Tiles.tiles.Count(t => !t.isNullPrimaryProperty() && t.primaryproperty.color == PropertyColor.OBJECT121));
+			Assert.Equal(5, p.G.Tiles.counttostore);
+		}
 	}
 
 	[Fact]

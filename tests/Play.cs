@@ -55,7 +55,7 @@ public sealed class Play : IDisposable
 	public string Prefs => File.ReadAllText(Path.Combine(dir, "prefs.txt"));
 
 	// A level file: nine rows of nine cells, top row first. A letter is a plain colour (R O P G L B Y K),
-	// '.' a random piece, 'c' a placed pink column piece, '#' an invisible cell; the top row spawns.
+	// '.' a random piece, 'c' a placed pink column piece, 'h' a cake holder, '#' an invisible cell; the top row spawns.
 	public static string Level(string[] rows, string goals = "{\"color\":\"RED\",\"value\":50}", int limit = 20, (int x, int y, string code)[] layers = null, string more = "")
 	{
 		var tiles = new List<string>();
@@ -64,7 +64,7 @@ public sealed class Play : IDisposable
 			for (int c = 0; c < 9; c++) {
 				char ch = rows[r][c];
 				tiles.Add(ch == '#' ? "A" : r == 0 ? "Aw" : "AQ");
-				tokens.Add(ch == '#' ? 0 : ch == '.' ? 1 : ch == 'c' ? 25 : 2 + "ROPGLBYK".IndexOf(ch));
+				tokens.Add(ch == '#' ? 0 : ch == '.' ? 1 : ch == 'c' ? 25 : ch == 'h' ? 120 : 2 + "ROPGLBYK".IndexOf(ch));
 			}
 		foreach (var (x, y, code) in layers ?? new (int, int, string)[0]) tiles[(8 - y) * 9 + x] = code;
 		return "{\"board\":{\"width\":9,\"height\":9,\"tiles\":[\"" + string.Join("\",\"", tiles) + "\"],"
