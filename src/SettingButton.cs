@@ -14,6 +14,11 @@ public class SettingButton : MonoBehaviour {
 		AudioController.Music (AudioController.isMusicOn ());
 	}
 
+	void OnDestroy(){
+		AudioController.OnSoundClick -= SetSoundSprite;
+		AudioController.OnMusicClick -= SetMusicSprite;
+	}
+
 	public void SoundClick(){
 		AudioController.Sound (!AudioController.isSoundOn ());
 	}
