@@ -466,11 +466,11 @@ public class PrimaryProperty : Property, IPrimaryProperty
 		GameplayController.DropCout--;
 	}
 
+	private Coroutine moveRoutine;
+
 	/// <summary>
 	/// A null root tile means the piece only settles inside the tile it already belongs to.
 	/// </summary>
-	private Coroutine moveRoutine;
-
 	private void MoveToNewTile(Tile _tileroot, Tile _tile, int changat)
 	{
 		if (_tileroot != null)
