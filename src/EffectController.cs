@@ -119,7 +119,7 @@ public class EffectController : MonoBehaviour {
 		}
 		else
 		{
-			result = (Instantiate(prefab) as GameObject).GetComponent<Effect>();
+			result = Instantiate(prefab).GetComponent<Effect>();
 		}
 		result.gameObject.SetActive(true);
 		return result;

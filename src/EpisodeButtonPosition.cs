@@ -20,7 +20,7 @@ public class EpisodeButtonPosition : MonoBehaviour {
 	void Update () {
 		if(Input.GetKeyDown(KeyCode.I))
 		{
-			GameObject button = (GameObject)Instantiate(prefab);
+			GameObject button = Instantiate(prefab);
 			button.SetActive(true);
 			button.transform.SetParent(parent);
 			Vector2 v = Camera.main.ScreenToWorldPoint(Input.mousePosition);

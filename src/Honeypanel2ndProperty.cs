@@ -7,7 +7,7 @@ public class Honeypanel2ndProperty : SecondProperty {
     /// </summary>
     public override bool OnExecute(Tile _tile) {
         int targetindex = GameplayController.GoalCheck(color, PrimaryPropertyEffect.NONE);
-        FlyingTargetObject effect = EffectController.Instance.GetFlyingTargetObject() as FlyingTargetObject;
+        FlyingTargetObject effect = EffectController.Instance.GetFlyingTargetObject();
         effect.Play(targetindex, _tile.transform.position, render);
         GC();
         return true;

@@ -19,7 +19,7 @@ public class LightEffect : Effect {
         // axis with the beam.
         float angle = Mathf.Atan2(position.y - tiletarget.transform.position.y, position.x - tiletarget.transform.position.x) * 180 / Mathf.PI + 90;
         transform.localEulerAngles = new Vector3(0, 0, angle);
-        realduration = time * (float)duration;
+        realduration = time * duration;
         LeanTween.scaleY(gameObject, dfscale * time, realduration).setOnComplete(() => { Wait(tiletarget, rs,color,effecttype); });
     }
 

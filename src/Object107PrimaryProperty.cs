@@ -10,7 +10,7 @@ public class Object107PrimaryProperty : PrimaryProperty {
     /// Bursts in red and spreads sugar over the 3x3 area around the tile.
     /// </summary>
     public override bool OnExecute(Tile _tile) {
-        FruitExplosive fruitexp = EffectController.Instance.GetFruitExplosive() as FruitExplosive;
+        FruitExplosive fruitexp = EffectController.Instance.GetFruitExplosive();
         fruitexp.Play(transform.position, PropertyColor.RED);
         CreateSugar(_tile);
         base.OnExecute();

@@ -36,9 +36,9 @@ public class Object18PrimaryProperty : PrimaryProperty
 	public override bool OnExecute(Tile _tile)
 	{
         // The cloud animation plays on every hit, whether or not the piece is removed.
-        FruitExplosive fruitExplosive = (FruitExplosive)EffectController.Instance.GetFruitExplosive();
-        fruitExplosive.animator.AnimationCompleted = new Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip>(fruitExplosive.OnComplete);
-        fruitExplosive.animator.AnimationEventTriggered = new Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int>(fruitExplosive.EventTriggered);
+        FruitExplosive fruitExplosive = EffectController.Instance.GetFruitExplosive();
+        fruitExplosive.animator.AnimationCompleted = fruitExplosive.OnComplete;
+        fruitExplosive.animator.AnimationEventTriggered = fruitExplosive.EventTriggered;
         fruitExplosive.transform.position = new Vector3(_tile.transform.position.x, _tile.transform.position.y, fruitExplosive.transform.position.z);
         fruitExplosive.animator.PlayFromFrame("cloud", 0);
         if (this.level <= 1)
@@ -109,7 +109,7 @@ public class Object18PrimaryProperty : PrimaryProperty
             // The start offset places the new piece over this tile, relative to the target, using
             // 0.48 units per tile. For example, a target one column to the right gives x = -0.48.
             // The z value is doubled to draw it in front.
-            Vector3 vector3 = new Vector3((float)(base.TileParent.x - tile1.x) * 0.48f, (float)(base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
+            Vector3 vector3 = new Vector3((base.TileParent.x - tile1.x) * 0.48f, (base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
             IPrimaryProperty ipropertyLevel = tile1.primaryproperty;
             // The target tile is emptied before the new piece is created. The replaced piece is
             // only recycled after the slide-in finishes.

@@ -165,6 +165,6 @@ public class Object2ndBoat : SecondProperty
 
 	public override void GC()
 	{
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameobject);
+        UnityEngine.Object.Destroy(this.gameobject);
     }
 }

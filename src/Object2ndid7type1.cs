@@ -28,11 +28,11 @@ public class Object2ndid7type1 : SecondProperty
         {
             int num = GameplayController.GoalCheck(base.color, PrimaryPropertyEffect.NONE);
             GameplayController.SetScore(50);
-            FlyingTargetObject effect = (FlyingTargetObject)EffectController.Instance.GetFlyingTargetObject();
+            FlyingTargetObject effect = EffectController.Instance.GetFlyingTargetObject();
             Transform transforms = base.transform;
             effect.transform.localScale = transforms.localScale;
             effect.transform.localEulerAngles = transforms.localEulerAngles;
-            effect.Play(num, (Vector2)transforms.position, base.render);
+            effect.Play(num, transforms.position, base.render);
             this.GC();
             // This returns false even when collected, because the object destroys itself through
             // GC.
@@ -123,9 +123,9 @@ public class Object2ndid7type1 : SecondProperty
         {
             for (int j = 0; j < this.rect.height; j++)
             {
-                num = (int)(this.rect.x + (float)i);
+                num = (int)(this.rect.x + i);
                 // The rect extends down from rect.y, so rows are subtracted.
-                num1 = (int)(this.rect.y - (float)j);
+                num1 = (int)(this.rect.y - j);
                 tileAt = TileController.GetTileAt(num, num1);
                 if (tileAt.SecondPropertyCount > 0)
                 {
@@ -142,7 +142,7 @@ public class Object2ndid7type1 : SecondProperty
 
 	public override void GC()
 	{
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameobject);
+        UnityEngine.Object.Destroy(this.gameobject);
     }
 
 	/// <summary>

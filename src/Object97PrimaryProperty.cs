@@ -22,7 +22,7 @@ public class Object97PrimaryProperty : PrimaryProperty
         int num = GameplayController.GoalCheck(this.color, PrimaryPropertyEffect.NONE);
         if (num > -1)
         {
-            ((FlyingTargetObject)EffectController.Instance.GetFlyingTargetObject()).Play(num, (Vector2)_tile.transform.position, base.render);
+            EffectController.Instance.GetFlyingTargetObject().Play(num, _tile.transform.position, base.render);
         }
         return false;
     }

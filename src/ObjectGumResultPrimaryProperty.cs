@@ -93,7 +93,7 @@ public class ObjectGumResultPrimaryProperty : Object18PrimaryProperty
         }
         if (tile1 != null)
         {
-            Vector3 vector3 = new Vector3((float)(base.TileParent.x - tile1.x) * 0.48f, (float)(base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
+            Vector3 vector3 = new Vector3((base.TileParent.x - tile1.x) * 0.48f, (base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
             IPrimaryProperty ipropertyLevel = tile1.primaryproperty;
             tile1.primaryproperty = null;
             PrimaryProperty PP = GameplayController.getTileController.CreateObjectGumResult(tile1, vector3, 1);

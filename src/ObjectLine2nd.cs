@@ -198,6 +198,6 @@ public class ObjectLine2nd : SecondProperty
 
 	public override void GC()
 	{
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameobject);
+        UnityEngine.Object.Destroy(this.gameobject);
     }
 }

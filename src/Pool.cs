@@ -197,7 +197,7 @@ public class Pool : MonoBehaviour {
 		}
 		else
 		{
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			// A clone is returned with the prefab's own active state and no parent. It is never
 			// added to a list here, only later through GC.
 			return go.GetComponent<IPrimaryProperty>();
@@ -234,7 +234,7 @@ public class Pool : MonoBehaviour {
 		} 
 		else 
 		{
-			result = (Instantiate (prefab) as GameObject).GetComponent<ISecondProperty> ();
+			result = Instantiate(prefab).GetComponent<ISecondProperty> ();
 		}
 		return result;
 	}
@@ -243,7 +243,7 @@ public class Pool : MonoBehaviour {
 	/// </summary>
 	public ISecondProperty GetObject2ndId7Type1()
 	{
-		return (Instantiate (Object2ndid7type1Prefab) as GameObject).GetComponent<ISecondProperty> ();
+		return Instantiate(Object2ndid7type1Prefab).GetComponent<ISecondProperty> ();
 	}
 	/// <summary>
 	/// Always clones. Nothing in this class stores these panels for reuse.
@@ -251,7 +251,7 @@ public class Pool : MonoBehaviour {
 	public ISecondProperty getBQpanel()
 	{
 		ISecondProperty result = null;
-		result =  (Instantiate(BQPanelPrefab) as GameObject).GetComponent<ISecondProperty>();
+		result =  Instantiate(BQPanelPrefab).GetComponent<ISecondProperty>();
 		return result;
 	}
 	/// <summary>
@@ -259,14 +259,14 @@ public class Pool : MonoBehaviour {
 	/// </summary>
 	public ISecondProperty GetLine2ndObject()
 	{
-		return (Instantiate (ObjectLine2ndPrefab) as GameObject).GetComponent<ISecondProperty>();
+		return Instantiate(ObjectLine2ndPrefab).GetComponent<ISecondProperty>();
 	}
 	/// <summary>
 	/// Always clones the moving prefab, with no list behind it.
 	/// </summary>
 	public ISecondProperty Get2ndBoat()
 	{
-		return (Instantiate (Object2ndMovingPrefab) as GameObject).GetComponent<ISecondProperty>();
+		return Instantiate(Object2ndMovingPrefab).GetComponent<ISecondProperty>();
 	}
 	public ISecondProperty Get2ndCAB3()
 	{
@@ -421,7 +421,7 @@ public class Pool : MonoBehaviour {
 		}
 		else
 		{
-			result = Instantiate(border) as GameObject;
+			result = Instantiate(border);
 			result.transform.SetParent(GameplayController.getTileController.borderparent);
 		}
 		// The sprite is set on every call, so a reused border never shows its previous sprite. The

@@ -48,8 +48,7 @@ public class StoreManager : MonoBehaviour, IStoreListener {
 
 
 	private void UpdateGraphic(int lastvalue,int newvalue){
-		float lastValue = lastvalue;  
-		LeanTween.value(gameObject,(float)lastValue,(float)newvalue,1.0f).setOnUpdate(updategraphic);
+		LeanTween.value(gameObject,lastvalue,newvalue,1.0f).setOnUpdate(updategraphic);
 	}
 
 

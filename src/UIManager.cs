@@ -354,7 +354,7 @@ public class UIManager : MonoBehaviour {
     {
         for (var a=0;a<PlayerItems.Length;a++)
         {
-            ((IBooster)PlayerItems[a]).UpdateInfo();
+            PlayerItems[a].UpdateInfo();
         }
     }
     private void UpdateTextCoin(float t)
