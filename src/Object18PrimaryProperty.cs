@@ -98,27 +98,26 @@ public class Object18PrimaryProperty : PrimaryProperty
 	/// </summary>
 	public virtual void Replication()
 	{
-        Tile tile = checkNer(base.TileParent.NextDoorTileY);
-        Tile tile1 = tile;
-        if (tile == null)
+        Tile target = checkNer(base.TileParent.NextDoorTileY);
+        if (target == null)
         {
-            tile1 = checkNer(base.TileParent.NextDoorTileX);
+            target = checkNer(base.TileParent.NextDoorTileX);
         }
-        if (tile1 != null)
+        if (target != null)
         {
             // The start offset places the new piece over this tile, relative to the target, using
             // 0.48 units per tile. For example, a target one column to the right gives x = -0.48.
             // The z value is doubled to draw it in front.
-            Vector3 vector3 = new Vector3((base.TileParent.x - tile1.x) * 0.48f, (base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
-            IPrimaryProperty ipropertyLevel = tile1.primaryproperty;
+            Vector3 startOffset = new Vector3((base.TileParent.x - target.x) * 0.48f, (base.TileParent.y - target.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
+            IPrimaryProperty replaced = target.primaryproperty;
             // The target tile is emptied before the new piece is created. The replaced piece is
             // only recycled after the slide-in finishes.
-            tile1.primaryproperty = null;
-            PrimaryProperty PP = GameplayController.getTileController.CreateObject18(tile1, vector3, 1, true);
-            PP.SetInfo(18, true);
-            LeanTween.moveLocal(PP.gameObject, GameConfig.RootPrimaryPropertyPosition, 0.5f).setOnComplete(() =>
+            target.primaryproperty = null;
+            PrimaryProperty spread = GameplayController.getTileController.CreateObject18(target, startOffset, 1, true);
+            spread.SetInfo(18, true);
+            LeanTween.moveLocal(spread.gameObject, GameConfig.RootPrimaryPropertyPosition, 0.5f).setOnComplete(() =>
             {
-                ipropertyLevel.GC();
+                replaced.GC();
             }
           );
         }

@@ -29,7 +29,7 @@ public class Object2ndBoat : SecondProperty
 	{
         IPrimaryProperty primaryproperty = this._TileParent.primaryproperty;
         this.list2nd.Clear();
-        int num = this.conveyorbeltIndex;
+        int previousIndex = this.conveyorbeltIndex;
         this.conveyorbeltIndex = this.conveyorbeltIndex + 1;
         if (this.conveyorbeltIndex >= this.conveyorbelts.beltTiles.Count)
         {
@@ -45,7 +45,7 @@ public class Object2ndBoat : SecondProperty
         this._TileParent.primaryproperty = null;
         // The source tile is hidden and empty until MovingComplete fills the target tile.
         this._TileParent.isInvisible = true;
-        if (this.conveyorbelts.exitDir[num] <= 0)
+        if (this.conveyorbelts.exitDir[previousIndex] <= 0)
         {
             this.MovingBoat(this.conveyorbelts.beltTiles[this.conveyorbeltIndex], primaryproperty);
         }

@@ -35,17 +35,17 @@ public class Object2ndCQ : SecondProperty
 	public override bool OnExecute(Tile _tile)
 	{
         // Goal progress, score, effect and sound happen on every hit, not only on the final one.
-        int num = GameplayController.GoalCheck(PropertyColor.OBJ2NDCQ_1, PrimaryPropertyEffect.NONE);
+        int targetIndex = GameplayController.GoalCheck(PropertyColor.OBJ2NDCQ_1, PrimaryPropertyEffect.NONE);
         GameplayController.SetScore(50);
         EffectController.Instance.stone.transform.position = new Vector3(_tile.transform.position.x, _tile.transform.position.y, EffectController.Instance.whitestar.transform.position.z);
         EffectController.Instance.stone.Emit(10);
         AudioController.PlaySFX("bingclear_jelly");
         // A negative index means no goal tracks this colour.
-        if (num >= 0)
+        if (targetIndex >= 0)
         {
-            Goal item = GameplayController.Instance.levelinfo.objective.primary[num];
-            item.obj.UpdateInfo(item.reached);
-            item.obj.Bounce();
+            Goal goal = GameplayController.Instance.levelinfo.objective.primary[targetIndex];
+            goal.obj.UpdateInfo(goal.reached);
+            goal.obj.Bounce();
         }
         if (this.level != 1)
         {

@@ -14,25 +14,21 @@ public class Object2ndid7type1 : SecondProperty
 
 	public override bool OnExecute(Tile _tile)
 	{
-        SecondProperty secondProperty = this;
         // The level is decremented first. Reaching 1 means every covering blocker is gone.
         // Starting at 1 with no blockers gives 0, which never fires.
-        int level = secondProperty.level - 1;
-        SecondProperty secondProperty1 = secondProperty;
-        secondProperty1.level = level;
-        if (secondProperty1.level != 1)
+        this.level = this.level - 1;
+        if (this.level != 1)
         {
             return false;
         }
         else
         {
-            int num = GameplayController.GoalCheck(base.color, PrimaryPropertyEffect.NONE);
+            int targetIndex = GameplayController.GoalCheck(base.color, PrimaryPropertyEffect.NONE);
             GameplayController.SetScore(50);
             FlyingTargetObject effect = EffectController.Instance.GetFlyingTargetObject();
-            Transform transforms = base.transform;
-            effect.transform.localScale = transforms.localScale;
-            effect.transform.localEulerAngles = transforms.localEulerAngles;
-            effect.Play(num, transforms.position, base.render);
+            effect.transform.localScale = base.transform.localScale;
+            effect.transform.localEulerAngles = base.transform.localEulerAngles;
+            effect.Play(targetIndex, base.transform.position, base.render);
             this.GC();
             // This returns false even when collected, because the object destroys itself through
             // GC.
@@ -49,15 +45,13 @@ public class Object2ndid7type1 : SecondProperty
             case 1:
                 {
                     base.SetSprite(76);
-                    Transform localScale = base.transform;
-                    localScale.localScale = localScale.localScale * 0.5f;
+                    base.transform.localScale = base.transform.localScale * 0.5f;
                     break;
                 }
             case 2:
                 {
                     base.SetSprite(77);
-                    Transform transforms = base.transform;
-                    transforms.localScale = transforms.localScale * 0.5f;
+                    base.transform.localScale = base.transform.localScale * 0.5f;
                     break;
                 }
             case 3:
@@ -90,15 +84,13 @@ public class Object2ndid7type1 : SecondProperty
             case 9:
                 {
                     base.SetSprite(76);
-                    Transform localScale1 = base.transform;
-                    localScale1.localScale = localScale1.localScale * 1.5f;
+                    base.transform.localScale = base.transform.localScale * 1.5f;
                     break;
                 }
             case 25:
                 {
                     base.SetSprite(76);
-                    Transform transforms1 = base.transform;
-                    transforms1.localScale = transforms1.localScale * 2.5f;
+                    base.transform.localScale = base.transform.localScale * 2.5f;
                     break;
                 }
         }
@@ -115,18 +107,14 @@ public class Object2ndid7type1 : SecondProperty
         {
             base.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
         }
-        int num = 0;
-        int num1 = 0;
         Tile tileAt = null;
         ISecondProperty item = null;
         for (int i = 0; i < this.rect.width; i++)
         {
             for (int j = 0; j < this.rect.height; j++)
             {
-                num = (int)(this.rect.x + i);
                 // The rect extends down from rect.y, so rows are subtracted.
-                num1 = (int)(this.rect.y - j);
-                tileAt = TileController.GetTileAt(num, num1);
+                tileAt = TileController.GetTileAt((int)(this.rect.x + i), (int)(this.rect.y - j));
                 if (tileAt.SecondPropertyCount > 0)
                 {
                     item = tileAt.getSecondPropertyAt(tileAt.SecondPropertyCount - 1);

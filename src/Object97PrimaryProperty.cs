@@ -19,10 +19,10 @@ public class Object97PrimaryProperty : PrimaryProperty
 	/// </summary>
 	public override bool OnExecute(Tile _tile)
 	{
-        int num = GameplayController.GoalCheck(this.color, PrimaryPropertyEffect.NONE);
-        if (num > -1)
+        int targetIndex = GameplayController.GoalCheck(this.color, PrimaryPropertyEffect.NONE);
+        if (targetIndex > -1)
         {
-            EffectController.Instance.GetFlyingTargetObject().Play(num, _tile.transform.position, base.render);
+            EffectController.Instance.GetFlyingTargetObject().Play(targetIndex, _tile.transform.position, base.render);
         }
         return false;
     }

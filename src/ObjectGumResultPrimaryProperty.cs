@@ -85,21 +85,20 @@ public class ObjectGumResultPrimaryProperty : Object18PrimaryProperty
 	/// </summary>
 	public override void Replication()
 	{
-        Tile tile = this.checkNer(base.TileParent.NextDoorTileY);
-        Tile tile1 = tile;
-        if (tile == null)
+        Tile target = this.checkNer(base.TileParent.NextDoorTileY);
+        if (target == null)
         {
-            tile1 = this.checkNer(base.TileParent.NextDoorTileX);
+            target = this.checkNer(base.TileParent.NextDoorTileX);
         }
-        if (tile1 != null)
+        if (target != null)
         {
-            Vector3 vector3 = new Vector3((base.TileParent.x - tile1.x) * 0.48f, (base.TileParent.y - tile1.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
-            IPrimaryProperty ipropertyLevel = tile1.primaryproperty;
-            tile1.primaryproperty = null;
-            PrimaryProperty PP = GameplayController.getTileController.CreateObjectGumResult(tile1, vector3, 1);
-            LeanTween.moveLocal(PP.gameObject, GameConfig.RootPrimaryPropertyPosition, 0.5f).setOnComplete(() =>
+            Vector3 startOffset = new Vector3((base.TileParent.x - target.x) * 0.48f, (base.TileParent.y - target.y) * 0.48f, GameConfig.RootPrimaryPropertyPosition.z * 2f);
+            IPrimaryProperty replaced = target.primaryproperty;
+            target.primaryproperty = null;
+            PrimaryProperty spread = GameplayController.getTileController.CreateObjectGumResult(target, startOffset, 1);
+            LeanTween.moveLocal(spread.gameObject, GameConfig.RootPrimaryPropertyPosition, 0.5f).setOnComplete(() =>
             {
-                ipropertyLevel.GC();
+                replaced.GC();
             }
           );
         }

@@ -47,8 +47,7 @@ public class ObjectLine2nd : SecondProperty
         {
             // Only even levels draw. 2 and 8 are rotated ±90°, 4 and 6 are unrotated. Odd levels
             // and values above 8 draw nothing.
-            int num = this.level;
-            switch (num)
+            switch (this.level)
             {
                 case 1:
                     {

@@ -250,9 +250,7 @@ public class Pool : MonoBehaviour {
 	/// </summary>
 	public ISecondProperty getBQpanel()
 	{
-		ISecondProperty result = null;
-		result =  Instantiate(BQPanelPrefab).GetComponent<ISecondProperty>();
-		return result;
+		return Instantiate(BQPanelPrefab).GetComponent<ISecondProperty>();
 	}
 	/// <summary>
 	/// Always clones the line prefab, with no list behind it.

@@ -278,7 +278,7 @@ public class PrimaryProperty : Property, IPrimaryProperty
 		switch (direction)
 		{
 		case Direction.LEFT:
-			to = new Vector3(0f - unswapdistance, 0f, base.transform.localPosition.z);
+			to = new Vector3(-unswapdistance, 0f, base.transform.localPosition.z);
 			to2 = new Vector3(0.8f, 1.1f, 1f);
 			break;
 		case Direction.RIGHT:
@@ -290,7 +290,7 @@ public class PrimaryProperty : Property, IPrimaryProperty
 			to2 = new Vector3(1.1f, 0.8f, 1f);
 			break;
 		case Direction.DOWN:
-			to = new Vector3(0f, 0f - unswapdistance, base.transform.localPosition.z);
+			to = new Vector3(0f, -unswapdistance, base.transform.localPosition.z);
 			to2 = new Vector3(1.1f, 0.8f, 1f);
 			break;
 		}
@@ -346,10 +346,10 @@ public class PrimaryProperty : Property, IPrimaryProperty
 	/// </summary>
 	public virtual void OnExecute()
 	{
-		int num = GameplayController.GoalCheck(color, effect);
-		if (num > -1)
+		int targetIndex = GameplayController.GoalCheck(color, effect);
+		if (targetIndex > -1)
 		{
-			EffectController.Instance.GetFlyingTargetObject().Play(num, base.transform.position, render);
+			EffectController.Instance.GetFlyingTargetObject().Play(targetIndex, base.transform.position, render);
 		}
 		else
 		{
@@ -395,19 +395,19 @@ public class PrimaryProperty : Property, IPrimaryProperty
 				MoveToNewTile(_tileroot, tileAt, tileAt.y);
 				return true;
 			}
-			bool num = GameUtil.isDropChangeX(tileAt);
-			if (GameUtil.isDropFirstChangeX(TileController.GetTileAt(_tileroot.x, _tileroot.y + 1)) && num)
+			bool notFedFromAbove = GameUtil.isDropChangeX(tileAt);
+			if (GameUtil.isDropFirstChangeX(TileController.GetTileAt(_tileroot.x, _tileroot.y + 1)) && notFedFromAbove)
 			{
 				MoveToNewTile(_tileroot, tileAt, tileAt.y);
 				return true;
 			}
 			// changeat - 1 is the row just below where the drop began.
-			if (tileAt.y == changeat - 1 && num)
+			if (tileAt.y == changeat - 1 && notFedFromAbove)
 			{
 				MoveToNewTile(_tileroot, tileAt, tileAt.y);
 				return true;
 			}
-			if (num && GameUtil.isDropChangeX(_tileroot))
+			if (notFedFromAbove && GameUtil.isDropChangeX(_tileroot))
 			{
 				MoveToNewTile(_tileroot, tileAt, tileAt.y);
 				return true;
@@ -495,7 +495,6 @@ public class PrimaryProperty : Property, IPrimaryProperty
 	/// </summary>
 	private IEnumerator IEMoveToNewTile(Tile _tileroot, Tile _tile, int changat, global::System.Action action)
 	{
-		Vector3 pos = GameConfig.RootPrimaryPropertyPosition;
 		if (!isStick)
 		{
 			_isDrop = true;
@@ -510,7 +509,7 @@ public class PrimaryProperty : Property, IPrimaryProperty
 		{
 			base.transform.localPosition = GameConfig.RootSpawnPrimaryPropertyPosition;
 		}
-		LeanTween.moveLocal(base.gameObject, pos, 0.13f);
+		LeanTween.moveLocal(base.gameObject, GameConfig.RootPrimaryPropertyPosition, 0.13f);
 		yield return new WaitForSeconds(0.13f);
 		action();
 	}

@@ -164,7 +164,6 @@ public class UIManager : MonoBehaviour {
     /// </summary>
     IEnumerator scoreinc(int value, int prevalue)
     {
-        var d = 0f;
         while (prevalue < value)
         {
             // The step is 4, so the shown value can pass the target. The final line after the loop
@@ -189,7 +188,6 @@ public class UIManager : MonoBehaviour {
                 scorebar.fillAmount = (float)(prevalue - GameplayController.Instance.levelinfo.objective.stars[1]) / (GameplayController.Instance.levelinfo.objective.stars[2] - GameplayController.Instance.levelinfo.objective.stars[1]) * (FillValue[2] - FillValue[1]) + FillValue[1];
 
             }
-            scorebar.fillAmount += d;
             yield return null;
         }
         // If value is not above prevalue, the loop never runs and only the text is set. The bar is
