@@ -42,9 +42,9 @@ public class PrimaryProperty : Property, IPrimaryProperty
 
 	public bool isStick;
 
-	private LTDescr nh;
+	private LTDescr dropBounce;
 
-	private LTDescr hl;
+	private LTDescr highlight;
 
 	private static global::System.Action pd;
 
@@ -445,7 +445,7 @@ public class PrimaryProperty : Property, IPrimaryProperty
 			LeanTween.scaleY(base.gameObject, 0.8f, 0.15f).setLoopPingPong(1);
 			isStick = false;
 			_isDrop = false;
-			nh = LeanTween.moveLocalY(base.gameObject, -0.08f, 0.15f).setLoopPingPong(1).setOnComplete((global::System.Action)delegate
+			dropBounce = LeanTween.moveLocalY(base.gameObject, -0.08f, 0.15f).setLoopPingPong(1).setOnComplete((global::System.Action)delegate
 			{
 			});
 			LeanTween.scale(base.gameObject, Vector3.one, 0.05f);
@@ -537,14 +537,14 @@ public class PrimaryProperty : Property, IPrimaryProperty
 	/// </summary>
 	public void HighLights()
 	{
-		hl = LeanTween.scale(base.gameObject, base.transform.localScale * 1.1f, 0.15f).setLoopPingPong();
+		highlight = LeanTween.scale(base.gameObject, base.transform.localScale * 1.1f, 0.15f).setLoopPingPong();
 	}
 
 	public void highlightsCancel()
 	{
-		if (hl != null)
+		if (highlight != null)
 		{
-			LeanTween.cancel(base.gameObject, hl.id);
+			LeanTween.cancel(base.gameObject, highlight.id);
 		}
 		base.gameObject.transform.localScale = Vector3.one;
 	}

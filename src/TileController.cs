@@ -13,7 +13,7 @@ public class TileController : MonoBehaviour
     public List<PrimaryProperty> MatchCheckTileList;
     public bool isObject18;
     public bool isMoveAvaiable;
-    LTDescr s;
+    LTDescr suggestion;
     float pcount;
     [SerializeField]
     int _BoatMovingCount;
@@ -1157,9 +1157,8 @@ public class TileController : MonoBehaviour
         listdropprepare.Clear();
         Tile t;
         Tile tmptile;
-        // Marks columns already seeded. It has 9 slots indexed by x, so columns beyond 8 would
-        // throw.
-        bool[] isingird = new bool[9];
+        // Marks columns already seeded: one slot per board column, indexed by x.
+        bool[] seededColumns = new bool[GameplayController.Width];
         for (int j = RangeY[0]; j <= RangeY[1]; j++)
         {
             for (int i = RangeX[0]; i <= RangeX[1]; i++)
@@ -1169,7 +1168,7 @@ public class TileController : MonoBehaviour
                 {
                     // Level 46 seeds every cell sitting above a gap, not just the lowest one per
                     // column.
-                    if (!isingird[i] || GameplayController.Instance.Level == 46)
+                    if (!seededColumns[i] || GameplayController.Instance.Level == 46)
                     {
 
                         tmptile = GetTileAt(i, j - 1);
@@ -1177,7 +1176,7 @@ public class TileController : MonoBehaviour
                         if (tmptile == null || tmptile.isInvisible)
                         {
                             listdropprepare.Add(t);
-                            isingird[i] = true;
+                            seededColumns[i] = true;
                         }
                     }
                 }
@@ -1492,14 +1491,14 @@ public class TileController : MonoBehaviour
     /// </summary>
     public void StartSuggesttion()
     {
-        s = LeanTween.delayedCall(gameObject, 5, Suggesttion);
+        suggestion = LeanTween.delayedCall(gameObject, 5, Suggesttion);
     }
 
     public void CancelSuggesttion()
     {
-        if (s != null)
+        if (suggestion != null)
         {
-            LeanTween.cancel(gameObject, s.id);
+            LeanTween.cancel(gameObject, suggestion.id);
         }
 
         if (AvaiableTile[0] != null && !AvaiableTile[0].isNullPrimaryProperty())
@@ -1685,19 +1684,19 @@ public class TileController : MonoBehaviour
     //Portal
     public void PortalTile(Tile portalOut, IPrimaryProperty pro)
     {
-        PrimaryProperty tttt;
+        PrimaryProperty copy;
         // A special's copy is made like a plain one: its own spawn would take the tile's real piece.
         if (pro.colorId < 10 || pro.effect >= PrimaryPropertyEffect.ROW)
         {
-            tttt = CreateNormalPrimaryProperty(portalOut, GameConfig.RootPrimaryPropertyPosition, false);
+            copy = CreateNormalPrimaryProperty(portalOut, GameConfig.RootPrimaryPropertyPosition, false);
 
         }
         else
         {
-            tttt = CreateHighIdPrimaryProperty(pro.colorId, portalOut, GameConfig.RootPrimaryPropertyPosition, true, false);
+            copy = CreateHighIdPrimaryProperty(pro.colorId, portalOut, GameConfig.RootPrimaryPropertyPosition, true, false);
         }
-        tttt.SetInfo(pro.color);
-        PortalMoving(tttt);
+        copy.SetInfo(pro.color);
+        PortalMoving(copy);
     }
 
     void PortalMoving(IPrimaryProperty pro)

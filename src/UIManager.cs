@@ -61,7 +61,7 @@ public class UIManager : MonoBehaviour {
     public float[] FillValue;
 
     private int star;
-    string sp = "/";
+    string separator = "/";
     void Awake()
     {
         instance = this;
@@ -101,12 +101,12 @@ public class UIManager : MonoBehaviour {
     public void UpdateTextEpisode(int CurrentEp)
     {
         // Shows the episode as "current/197", e.g. 12 gives "12/197".
-        TextEpisode.text = CurrentEp + sp + 197;
+        TextEpisode.text = CurrentEp + separator + 197;
     }
     public void UpdateTextEpisodeStars(int stars)
     {
         // Shows stars as "earned/60", e.g. 7 gives "7/60".
-        TextEpisodeStars.text = stars + sp + 60;
+        TextEpisodeStars.text = stars + separator + 60;
     }
     public void ShowTargetPopup()
     {
