@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// One short test a job of shared/jobs.md, played through the start program's commands.
-public class JobTests
+// One short test for each thing a player can do, played through the start program's commands.
+public class PlayerTests
 {
 	// Row y=4 reads R R P G R..., and (2,5) is R: swiping (2,5) down makes three reds.
 	static readonly string ThreeReds = Play.Level(Play.Board((1, 4, 'R')));

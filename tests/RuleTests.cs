@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: match shapes, specials and their combinations, falling, goals, saved progress, the store, popups.
+// The rules that play rests on: match shapes, specials and their combinations, falling, goals, saved progress, the store, popups.
 public class RuleTests
 {
 	static (int, int, char)[] Yellow(params int[] xy)
