@@ -827,7 +827,7 @@ public class TileController : MonoBehaviour
             p.isMoveable = isMoving;
         }
 
-        return p as PrimaryProperty;
+        return p;
     }
 
 
@@ -868,7 +868,7 @@ public class TileController : MonoBehaviour
             }
             p.SetInfo(color);
         }
-        return p as PrimaryProperty;
+        return p;
 
     }
 
