@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object12PrimaryProperty : PrimaryProperty
 {
-
-	public Object12PrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
         // Levels 1 to 5 each map to their own colour, and SetSprite uses that colour as the sprite

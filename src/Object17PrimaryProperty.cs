@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object17PrimaryProperty : PrimaryProperty
 {
-
-	public Object17PrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
 	}

@@ -7,10 +7,6 @@ public class Object18PrimaryProperty : PrimaryProperty
 	[SerializeField]
 	protected GameObject Level2;
 
-	public Object18PrimaryProperty()
-	{
-	}
-
 	/// <summary>
 	/// Both levels use the same colour. Level 2 shows the extra Level2 overlay and sets isThrow.
 	/// </summary>

@@ -5,10 +5,6 @@ public class Object2ndBA : SecondProperty
 {
 	public ISecondProperty hidenItems;
 
-	public Object2ndBA()
-	{
-	}
-
 	/// <summary>
 	/// Levels 2 and 3 share sprite 81 and differ only in how many hits remain.
 	/// </summary>

@@ -17,10 +17,6 @@ public class Object2ndBoat : SecondProperty
 
     private List<ISecondProperty> list2nd = new List<ISecondProperty>();
 
-	public Object2ndBoat()
-	{
-	}
-
 	/// <summary>
 	/// The exit direction is read at the old belt index, before that index advances. The index
 	/// wraps to 0 after the last belt tile.

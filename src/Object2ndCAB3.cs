@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object2ndCAB3 : SecondProperty
 {
-
-	public Object2ndCAB3()
-	{
-	}
-
 	/// <summary>
 	/// OnTop marks this as a covering layer. ObjectGumResult's neighbour check skips tiles whose
 	/// top secondary is OnTop.

@@ -5,10 +5,6 @@ public class Object2ndCQ : SecondProperty
 {
 	public ISecondProperty hidenItems;
 
-	public Object2ndCQ()
-	{
-	}
-
 	public override void setInfo()
 	{
         switch (this.level)

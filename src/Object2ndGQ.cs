@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object2ndGQ : SecondProperty
 {
-
-	public Object2ndGQ()
-	{
-	}
-
 	public override void setInfo()
 	{
         switch (this.level)

@@ -8,10 +8,6 @@ public class Object2ndid7type1 : SecondProperty
 {
 	public Rect rect;
 
-	public Object2ndid7type1()
-	{
-	}
-
 	public override bool OnExecute(Tile _tile)
 	{
         // The level is decremented first. Reaching 1 means every covering blocker is gone.

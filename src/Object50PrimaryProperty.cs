@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object50PrimaryProperty : PrimaryProperty
 {
-
-	public Object50PrimaryProperty()
-	{
-	}
-
 	/// <summary>
 	/// The piece never matches but can always be moved. Each level also carries its own colorId.
 	/// </summary>

@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object77PrimaryProperty : PrimaryProperty
 {
-
-	public Object77PrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
         this.color = PropertyColor.OBJECT77;

@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object89PrimaryProperty : PrimaryProperty
 {
-
-	public Object89PrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
         switch (this.level)

@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class Object97PrimaryProperty : PrimaryProperty
 {
-
-	public Object97PrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
         this.color = PropertyColor.OBJECT97;

@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class ObjectGumBallPrimaryProperty : PrimaryProperty
 {
-
-	public ObjectGumBallPrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
         switch (this.level)

@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ObjectGumResultPrimaryProperty : Object18PrimaryProperty
 {
-
-	public ObjectGumResultPrimaryProperty()
-	{
-	}
-
 	public override void SetInfo(int id, bool isReset)
 	{
         switch (this.level)

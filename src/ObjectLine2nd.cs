@@ -9,10 +9,6 @@ public class ObjectLine2nd : SecondProperty
 
 	public Tile Next;
 
-	public ObjectLine2nd()
-	{
-	}
-
 	/// <summary>
 	/// Levels at or below 0 take their shape from the Previous and Next path tiles. Positive levels
 	/// pick a fixed orientation.

@@ -17,10 +17,6 @@ public class Popup : MonoBehaviour
 
 	public Action _OnHideComplete;
 
-	public Popup()
-	{
-	}
-
 	/// <summary>
 	/// Hide first snaps to the shown pose, so it animates correctly even when called mid-tween.
 	/// </summary>
